@@ -1,0 +1,15 @@
+using UnityEngine;
+using Xunit;
+
+public class HelpTests : SceneTest
+{
+    [Fact]
+    public void PlayMarksHelpSeenAndStartsLevelOne()
+    {
+        Player.Load("HelpScene");
+        Run("click Play");
+        Assert.Equal("1", PlayerPrefs.GetString("HelpSceneLoading"));
+        Assert.Equal("1", PlayerPrefs.GetString("LevelSelected"));
+        Assert.Equal("GameScene", Player.Scene);
+    }
+}
