@@ -48,6 +48,7 @@ public static class Host
     {
         var screen = new StringBuilder("== " + Player.Scene + "\n");
         foreach (var root in Player.Live().Where(g => g.transform.parent == null)) Lines(root, screen);
+        if (SoundManager.instance != null && SoundManager.instance.musicSource.isPlaying) screen.AppendLine("(soundtrack playing)");
         var balls = UnityEngine.Object.FindObjectsOfType<GameBall>();
         if (balls.Length == 0) return screen.ToString();
         string Cell(GameBall b) => b.Number == 0 ? "  ." : b.Number.ToString().PadLeft(3);

@@ -29,6 +29,7 @@ public class HomeManager : MonoBehaviour
                 SoundManager.instance.PlaySoundtrack(0);
             }   
         }
+        MusicButtonLoading();
     }
 
     // Update is called once per frame
