@@ -170,6 +170,9 @@ public class GameManager : MonoBehaviour
                     if (currentScore >= 2900) { numberPreview = Random.Range(1, 10 + 6); }
                     break;
                 case 8:
+                    counterBlackBall--;
+                    if (counterBlackBall < 0) { numberPreview = 87; balllocationPreview = 1; counterBlackBall = 18;}
+
                     // Caso 0-250
                     if ((currentScore % 1000 >= 0) & (currentScore % 1000 < 250)) 
                     {
@@ -202,7 +205,7 @@ public class GameManager : MonoBehaviour
                         AllPreviewGameBalls[0, 0].Number = AllPreviewGameBalls[0, 1].Number;
                         AllPreviewGameBalls[0, 0].BallStatus = AllPreviewGameBalls[0, 1].BallStatus;
                         AllPreviewGameBalls[0, 1].Number = numberPreview;
-                        AllPreviewGameBalls[0, 2].BallStatus = balllocationPreview;
+                        AllPreviewGameBalls[0, 1].BallStatus = balllocationPreview;
                         AllPreviewGameBalls[0, 2].Number = 0;
                     }
                     // Caso 500-700
@@ -212,7 +215,7 @@ public class GameManager : MonoBehaviour
                         AllGameBalls[0, 3].BallStatus = AllPreviewGameBalls[0, 0].BallStatus;
                         AllGameBalls[0, 3].moving = true;
                         AllPreviewGameBalls[0, 0].Number = numberPreview;
-                        AllPreviewGameBalls[0, 2].BallStatus = balllocationPreview;
+                        AllPreviewGameBalls[0, 0].BallStatus = balllocationPreview;
                         AllPreviewGameBalls[0, 1].Number = 0;
                         AllPreviewGameBalls[0, 2].Number = 0;
                     }
@@ -225,9 +228,6 @@ public class GameManager : MonoBehaviour
                         AllPreviewGameBalls[0, 1].Number = 0;
                         AllPreviewGameBalls[0, 2].Number = 0;
                     }
-
-                    counterBlackBall--;
-                    if (counterBlackBall < 0) { numberPreview = 87; balllocationPreview = 1; counterBlackBall = 18;}
 
                     break;
 
@@ -714,11 +714,10 @@ public class GameManager : MonoBehaviour
             // Check if the ball has the same number on the left of the same row
             if (AllGameBalls[iRow, j].Number == numRow)
             {
-                if (jStartDelete < 0) { jStartDelete = j; }
                 count++;
-                // jEndDelete records where the run reached the required length. A gap resets count
-                // but not jStartDelete.
-                if (count >= numRow) { jEndDelete = j; }
+                // The run of count equal balls ends at j; a gap resets count, so the clear never
+                // takes in a different ball.
+                if (count >= numRow) { jEndDelete = j; jStartDelete = j - count + 1; }
             }
             else
             {
