@@ -13,7 +13,7 @@ namespace UnityEngine.Purchasing.Extension
 namespace UnityEngine.Purchasing
 {
     public enum ProductType { Consumable, NonConsumable }
-    public enum PurchaseProcessingResult { Complete, Pending }
+    public enum PurchaseProcessingResult { Complete }
     public enum PurchaseFailureReason { PaymentDeclined }
     public enum InitializationFailureReason { PurchasingUnavailable }
 

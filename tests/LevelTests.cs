@@ -47,20 +47,15 @@ public class LevelTests : SceneTest
         Assert.Equal(new[] { 2, 0, 0, 3 }, new[] { 5, 6, 7, 8 }.Select(Stars));
     }
 
-    [Fact]
-    public void ButtonsAndEscapeOpenTheirScreens()
+    [Theory]
+    [InlineData("click Score", "ScoreScene")]
+    [InlineData("click Shop", "ShopScene")]
+    [InlineData("click Home", "HomeScene")]
+    [InlineData("Escape", "HomeScene")]
+    public void ButtonsAndEscapeOpenTheirScreens(string command, string scene)
     {
         Player.Load("LevelScene");
-        Run("click Score");
-        Assert.Equal("ScoreScene", Player.Scene);
-        Player.Load("LevelScene");
-        Run("click Shop");
-        Assert.Equal("ShopScene", Player.Scene);
-        Player.Load("LevelScene");
-        Run("click Home");
-        Assert.Equal("HomeScene", Player.Scene);
-        Player.Load("LevelScene");
-        Run("Escape");
-        Assert.Equal("HomeScene", Player.Scene);
+        Run(command);
+        Assert.Equal(scene, Player.Scene);
     }
 }
