@@ -56,7 +56,7 @@ public static class Host
             screen.AppendLine(string.Concat(balls.Where(b => b.location == GameBall.ballLocation.game && b.indRow == row).OrderBy(b => b.indCol).Select(Cell)));
         screen.AppendLine("preview:" + string.Concat(balls.Where(b => b.location == GameBall.ballLocation.preview).OrderBy(b => b.indCol).Select(Cell)));
         screen.AppendLine("level:" + string.Concat(balls.Where(b => b.location == GameBall.ballLocation.level).Select(Cell)));
-        foreach (var ball in balls.Where(b => b.transform.Find("TextMeshBallScore").GetComponent<TMP_Text>().isActiveAndEnabled && b.Score != 0))
+        foreach (var ball in balls.Where(b => b.Score != 0))
             screen.AppendLine("+" + ball.Score + " at row " + ball.indRow + ", column " + ball.indCol);
         return screen.ToString();
     }
