@@ -20,8 +20,8 @@ public static class Host
             Player.Frame(key);
         else if (words[0] == "click" && words.Length == 2)
         {
-            var button = Player.Live().Where(g => g.activeInHierarchy).Select(g => g.GetComponent<Button>())
-                .FirstOrDefault(b => b != null && (b.gameObject.name == words[1] || Label(b.gameObject) == words[1]));
+            var button = UnityEngine.Object.FindObjectsOfType<Button>()
+                .FirstOrDefault(b => b.gameObject.name == words[1] || Label(b.gameObject) == words[1]);
             if (button == null) Console.WriteLine("No button " + words[1] + " is shown");
             else Player.Click(button);
         }
