@@ -51,7 +51,9 @@ public static class Host
         if (SoundManager.instance != null && SoundManager.instance.musicSource.isPlaying) screen.AppendLine("(soundtrack playing)");
         var balls = UnityEngine.Object.FindObjectsOfType<GameBall>();
         if (balls.Length == 0) return screen.ToString();
-        string Cell(GameBall b) => b.Number == 0 ? "  ." : b.Number.ToString().PadLeft(3);
+        // A numbered ball whose number text is off (level 3's status 1) shows as ?.
+        string Cell(GameBall b) => b.Number == 0 ? "  ." : (b.Number <= 15 && !b.GetComponentInChildren<TextMeshProUGUI>().enabled
+            ? "?" : b.Number.ToString()).PadLeft(3);
         for (int row = 0; row < 10; row++)
             screen.AppendLine(string.Concat(balls.Where(b => b.location == GameBall.ballLocation.game && b.indRow == row).OrderBy(b => b.indCol).Select(Cell)));
         screen.AppendLine("preview:" + string.Concat(balls.Where(b => b.location == GameBall.ballLocation.preview).OrderBy(b => b.indCol).Select(Cell)));

@@ -697,7 +697,7 @@ public class GameManager : MonoBehaviour
     {
         // The score is appended to the caption. The share bonus is added without checking that a
         // post was made.
-        Application.OpenURL("https://www.facebook.com/dialog/feed?" + "app_id=" + FBAppID + "&link=" + FBlink + "&caption=" + FBcaption+currentScore + "&description=" + FBdescription);
+        Application.OpenURL("https://www.facebook.com/dialog/feed?" + "app_id=" + FBAppID + "&link=" + FBlink + "&caption=" + FBcaption+ScoreTracker.Instance.Score + "&description=" + FBdescription);
         PlayerPrefs.SetInt("Coins", PlayerPrefs.GetInt("Coins") + CoinsRewardedShareFB);
     }
 

@@ -87,6 +87,7 @@ public class GameTests : SceneTest
         Assert.Equal(0, Falling.indRow);
         Run("wait 1", "G");
         Assert.Equal(3, Count);
+        Assert.DoesNotContain("?", Host.Show());
     }
 
     [Fact]
@@ -168,9 +169,16 @@ public class GameTests : SceneTest
     }
 
     [Fact]
-    public void LevelThreeGivesNewBallsAStatus()
+    public void LevelThreeGivesNewBallsAStatusAndTheScreenHidesTheirNumbers()
     {
         StartLevel(3);
+        Run("wait 9");
+        string OnScreen(GameBall b) => (b.Number == 0 ? "." : b.BallStatus == 1 ? "?" : b.Number.ToString()).PadLeft(3);
+        string[] lines = Host.Show().Split('\n');
+        int preview = Array.FindIndex(lines, l => l.StartsWith("preview:"));
+        Assert.Equal(Enumerable.Range(0, 10).Select(r => string.Concat(Enumerable.Range(0, 7).Select(c => OnScreen(Cell(r, c))))),
+            lines.Skip(preview - 10).Take(10));
+        Assert.Equal("preview:" + string.Concat(Preview.Select(OnScreen)), lines[preview]);
         Run("G");
         Assert.InRange(Preview[2].BallStatus, 1, 2);
     }
@@ -203,14 +211,18 @@ public class GameTests : SceneTest
     }
 
     [Fact]
-    public void LevelSixPushesUpANewBottomRowPastTwoHundredFiftyPoints()
+    public void LevelSixPushesUpANewBottomRowPastTwoHundredFiftyPointsAndSharesTheTotal()
     {
         StartLevel(6);
         Run("wait 6");
         Assert.Equal("BBBBBBB", Row(9));
+        Assert.Contains(" 87 87 87 87 87 87 87\n", Host.Show());
         ClearColumnsOfEights(2, 4);
         Assert.Equal("BBBBBBB", Row(8));
         Assert.Matches("^B[1-9]B[1-9]B[1-9]B$", Row(9));
+        for (int row = 1; row < 9; row++) Cell(row, 3).Number = row % 2 == 0 ? 9 : 5;
+        string printed = Run("DownArrow", "click Share");
+        Assert.Contains("Check out My New Score: " + Find<GameManager>().GameOverScore.text + "&", printed);
     }
 
     [Fact]
