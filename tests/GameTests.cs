@@ -62,6 +62,13 @@ public class GameTests : SceneTest
         }
     }
 
+    /// <summary>Stacks 9s and 5s below the falling ball in column 3, so it lands at the top and the
+    /// next ball cannot spawn.</summary>
+    static void BlockTheSpawnColumn()
+    {
+        for (int row = 1; row < 10; row++) Cell(row, 3).Number = row % 2 == 0 ? 9 : 5;
+    }
+
     [Fact]
     public void PlayerPicksALevelAndSteersTheFallingBall()
     {
@@ -220,7 +227,7 @@ public class GameTests : SceneTest
         ClearColumnsOfEights(2, 4);
         Assert.Equal("BBBBBBB", Row(8));
         Assert.Matches("^B[1-9]B[1-9]B[1-9]B$", Row(9));
-        for (int row = 1; row < 9; row++) Cell(row, 3).Number = row % 2 == 0 ? 9 : 5;
+        BlockTheSpawnColumn();
         string printed = Run("DownArrow", "click Share");
         Assert.Contains("Check out My New Score: " + Find<GameManager>().GameOverScore.text + "&", printed);
     }
@@ -273,7 +280,7 @@ public class GameTests : SceneTest
         PlayerPrefs.SetInt("Coins", 10);
         StartLevel(1);
         ClearColumnsOfEights(2, 2);
-        for (int row = 1; row < 10; row++) Cell(row, 3).Number = row % 2 == 0 ? 9 : 5;
+        BlockTheSpawnColumn();
         string printed = Run("DownArrow");
         Assert.Contains("Interstitial shown", printed);
         Assert.True(Shown("Continue"));
