@@ -38,6 +38,7 @@ public class GameBall : MonoBehaviour
     TMPro.TextMeshProUGUI BallTextScore;
 
     int score = 0;
+    IEnumerator cleanScore;
     public int Score
     {
         get { return score; }
@@ -175,9 +176,10 @@ public class GameBall : MonoBehaviour
         BallTextScore.enabled = true;
         BallTextScore.text = "+" + score.ToString();
         anim.SetTrigger("Score");
-        // Each score starts its own timer, so two scores within two seconds are cleared by the
-        // first timer.
-        StartCoroutine(CleanScoreAfterDelay());
+        // A new score stops the timer of the one before, so each score shows for two seconds.
+        if (cleanScore != null) StopCoroutine(cleanScore);
+        cleanScore = CleanScoreAfterDelay();
+        StartCoroutine(cleanScore);
     }
 
     IEnumerator CleanScoreAfterDelay()

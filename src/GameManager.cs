@@ -156,6 +156,8 @@ public class GameManager : MonoBehaviour
                         // time more than 250 points pile up, a new bottom row pushes the grid up.
                         currentScore = 0;
                         FillLastRowBlackBall();
+                        // The push may lift a ball into the spawn cell, which then ends the run.
+                        if (AllGameBalls[0, 3].Number != 0) { Debug.Log("Game Over"); GameOver(); return; }
                     }
                     break;
                 case 7:
