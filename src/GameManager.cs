@@ -123,22 +123,22 @@ public class GameManager : MonoBehaviour
             // Random.Range with int arguments excludes the upper bound, so this gives 1 to 9. The
             // same holds for every Random.Range(1, 10) in this class.
             int numberPreview = Random.Range(1, 10);
-            int balllocationPreview = 0;
+            int ballStatusPreview = 0;
             switch (currentLevel)
             {
                 case 3:
-                    balllocationPreview = Random.Range(1, 3);
+                    ballStatusPreview = Random.Range(1, 3);
                     break;
                 case 4:
                     counterBlackBall--;
                     // counterBlackBall starts at 20, so the 21st call puts a black ball (87) at
                     // the back of the preview. The reset to 12 means one more follows every 13
                     // calls after that.
-                    if (counterBlackBall < 0) { numberPreview = 87; balllocationPreview = 1; counterBlackBall = 12; }
+                    if (counterBlackBall < 0) { numberPreview = 87; ballStatusPreview = 1; counterBlackBall = 12; }
                     break;
                 case 5:
                     counterBlackBall--;
-                    if (counterBlackBall < 0) { numberPreview = 87; balllocationPreview = 1; counterBlackBall = 18; }
+                    if (counterBlackBall < 0) { numberPreview = 87; ballStatusPreview = 1; counterBlackBall = 18; }
                     
                     // Fall speed follows the score modulo 1000, so the pattern repeats every
                     // thousand points. For example, a score of 1320 gives 320, which selects 0.7
@@ -149,7 +149,7 @@ public class GameManager : MonoBehaviour
                     if ((currentScore % 1000 >= 700)) { periodLastFall = 0.5f; }
                     break;
                 case 6:
-                    balllocationPreview = Random.Range(1, 10);
+                    ballStatusPreview = Random.Range(1, 10);
                     if(currentScore > 250)
                     {
                         // Only currentScore is reset here, not ScoreTracker.Instance.Score. Each
@@ -173,7 +173,7 @@ public class GameManager : MonoBehaviour
                     break;
                 case 8:
                     counterBlackBall--;
-                    if (counterBlackBall < 0) { numberPreview = 87; balllocationPreview = 1; counterBlackBall = 18;}
+                    if (counterBlackBall < 0) { numberPreview = 87; ballStatusPreview = 1; counterBlackBall = 18;}
 
                     // Caso 0-250
                     if ((currentScore % 1000 >= 0) & (currentScore % 1000 < 250)) 
@@ -195,7 +195,7 @@ public class GameManager : MonoBehaviour
                         AllPreviewGameBalls[0, 1].Number = AllPreviewGameBalls[0, 2].Number;
                         AllPreviewGameBalls[0, 1].BallStatus = AllPreviewGameBalls[0, 2].BallStatus;
                         AllPreviewGameBalls[0, 2].Number = numberPreview;
-                        AllPreviewGameBalls[0, 2].BallStatus = balllocationPreview;
+                        AllPreviewGameBalls[0, 2].BallStatus = ballStatusPreview;
 
                     }
                     // Caso 250-500
@@ -207,7 +207,7 @@ public class GameManager : MonoBehaviour
                         AllPreviewGameBalls[0, 0].Number = AllPreviewGameBalls[0, 1].Number;
                         AllPreviewGameBalls[0, 0].BallStatus = AllPreviewGameBalls[0, 1].BallStatus;
                         AllPreviewGameBalls[0, 1].Number = numberPreview;
-                        AllPreviewGameBalls[0, 1].BallStatus = balllocationPreview;
+                        AllPreviewGameBalls[0, 1].BallStatus = ballStatusPreview;
                         AllPreviewGameBalls[0, 2].Number = 0;
                     }
                     // Caso 500-700
@@ -217,7 +217,7 @@ public class GameManager : MonoBehaviour
                         AllGameBalls[0, 3].BallStatus = AllPreviewGameBalls[0, 0].BallStatus;
                         AllGameBalls[0, 3].moving = true;
                         AllPreviewGameBalls[0, 0].Number = numberPreview;
-                        AllPreviewGameBalls[0, 0].BallStatus = balllocationPreview;
+                        AllPreviewGameBalls[0, 0].BallStatus = ballStatusPreview;
                         AllPreviewGameBalls[0, 1].Number = 0;
                         AllPreviewGameBalls[0, 2].Number = 0;
                     }
@@ -235,7 +235,7 @@ public class GameManager : MonoBehaviour
 
                 case 9:
                     counterBlackBall--;
-                    if (counterBlackBall < 0) { numberPreview = 87; balllocationPreview = 1;counterBlackBall = 18;}
+                    if (counterBlackBall < 0) { numberPreview = 87; ballStatusPreview = 1;counterBlackBall = 18;}
                     break;
 
                 default:
@@ -258,7 +258,7 @@ public class GameManager : MonoBehaviour
 
                 AllPreviewGameBalls[0, 0].BallStatus = AllPreviewGameBalls[0, 1].BallStatus;
                 AllPreviewGameBalls[0, 1].BallStatus = AllPreviewGameBalls[0, 2].BallStatus;
-                AllPreviewGameBalls[0, 2].BallStatus = balllocationPreview;
+                AllPreviewGameBalls[0, 2].BallStatus = ballStatusPreview;
                 
             }
         }
