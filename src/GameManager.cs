@@ -1174,17 +1174,17 @@ public class GameManager : MonoBehaviour
                 }
                 break;
             case 9:
-                int count2 = 0;
+                int blackBallsPlaced = 0;
                 // This places 15 black balls at random in rows 2 to 9. Occupied cells are retried,
                 // so the loop ends only after 15 empty cells are filled.
-                while(count2 < 15)
+                while(blackBallsPlaced < 15)
                 {
                     int randomRow = Random.Range(2, h);
                     int randomColumn = Random.Range(0, w);
                     if (AllGameBalls[randomRow, randomColumn].Number == 0)
                     {
                         AllGameBalls[randomRow, randomColumn].Number = 87;
-                        count2++;
+                        blackBallsPlaced++;
                     }
                     AllGameBalls[randomRow, randomColumn].BallStatus = 1;
                     yield return new WaitForSeconds(0.25f);
